@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SettingsManager : MonoBehaviour
+{
+    [SerializeField] private Slider brightnessSlider;
+    [SerializeField] private float defaultBrightness = 1.0f;
+
+    void Start()
+    {
+        if (brightnessSlider != null)
+        {
+            // Reads and writes the same "Brightness" key as BrightnessManager, and uses the slider
+            // value directly as brightness.
+            float savedBrightness = SaveManager.GetFloat("Brightness", defaultBrightness);
+            brightnessSlider.value = savedBrightness;
+            brightnessSlider.onValueChanged.AddListener(OnBrightnessChanged);
+        }
+    }
+
+    void OnDisable()
+    {
+        if (brightnessSlider != null)
+        {
+            brightnessSlider.onValueChanged.RemoveListener(OnBrightnessChanged);
+        }
+    }
+
+    private void OnBrightnessChanged(float value)
+    {
+        SaveManager.SetFloat("Brightness", value);
+        SaveManager.Save();
+        ApplyBrightness(value);
+    }
+
+    /// <summary>
+    /// The body is empty, so a change here only saves the value.
+    /// </summary>
+    private void ApplyBrightness(float brightness)
+    {
+    }
+}
