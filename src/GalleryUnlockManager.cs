@@ -1,16 +1,16 @@
 public static class GalleryUnlockManager
 {
     /// <summary>
-    /// Uses GalleryImage_&lt;id&gt; keys, which GalleryManager never reads.
+    /// Uses the Level_&lt;id&gt;_Completed keys that GalleryManager writes and reads.
     /// </summary>
     public static void UnlockImage(int imageId)
     {
-        SaveManager.SetInt($"GalleryImage_{imageId}", 1);
+        SaveManager.SetInt($"Level_{imageId}_Completed", 1);
         SaveManager.Save();
     }
     
     public static bool IsImageUnlocked(int imageId)
     {
-        return SaveManager.GetInt($"GalleryImage_{imageId}", 0) == 1;
+        return SaveManager.GetInt($"Level_{imageId}_Completed", 0) == 1;
     }
 }

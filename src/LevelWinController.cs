@@ -9,7 +9,7 @@ public class LevelWinController : MonoBehaviour
     public void OnWinButtonPressed()
     {
         // Mark this level as completed
-        SaveManager.SetInt("Level" + levelNumber + "Completed", 1);
+        SaveManager.SetInt("Level_" + levelNumber + "_Completed", 1);
         
         // Go back to gallery
         SceneManager.LoadScene("Gallery");

@@ -25,13 +25,12 @@ public class LevelWinManager : MonoBehaviour
         winPanel.SetActive(true);
         
         // Save the level as complete
-        SaveManager.SetInt($"Level{currentLevel}Completed", 1);
+        SaveManager.SetInt($"Level_{currentLevel}_Completed", 1);
         
         // Unlock next level if applicable
         if (nextLevel > 0)
         {
-            // The key has the form Level<n>Unlocked, which LevelUnlockManager does not read.
-            SaveManager.SetInt($"Level{nextLevel}Unlocked", 1);
+            LevelUnlockManager.UnlockLevel(nextLevel);
         }
         
         // Ensure the save is persisted

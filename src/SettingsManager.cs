@@ -33,10 +33,11 @@ public class SettingsManager : MonoBehaviour
         ApplyBrightness(value);
     }
 
-    /// <summary>
-    /// The body is empty, so a change here only saves the value.
-    /// </summary>
     private void ApplyBrightness(float brightness)
     {
+        if (BrightnessManager.Instance != null)
+        {
+            BrightnessManager.Instance.ApplyBrightnessValue(brightness);
+        }
     }
 }
