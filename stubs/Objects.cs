@@ -248,7 +248,7 @@ namespace UnityEngine
         {
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                Debug.LogError($"Coroutine not started: the game object '{name}' is inactive.");
                 return null;
             }
             Coroutine coroutine = new Coroutine(this, routine);
