@@ -10,8 +10,7 @@ namespace UnityEngine
 {
     public enum FindObjectsSortMode
     {
-        None,
-        InstanceID
+        None
     }
 
     /// <summary>
@@ -63,11 +62,6 @@ namespace UnityEngine
             return instanceId;
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj)
         {
             Engine.Destroy(obj);
@@ -114,10 +108,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             Engine.roots.Add(this);
-        }
-
-        public GameObject() : this("New Game Object")
-        {
         }
 
         public Transform transform { get; }
@@ -224,11 +214,6 @@ namespace UnityEngine
         {
             return owner.GetComponent<T>();
         }
-
-        public T GetComponentInChildren<T>()
-        {
-            return owner.GetComponentInChildren<T>();
-        }
     }
 
     public class Behaviour : Component
@@ -305,11 +290,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
