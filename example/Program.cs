@@ -85,7 +85,10 @@ public static class Program
         }
     }
 
-    private static GameObject Find(string name)
+    /// <summary>
+    /// The first object of that name active in the hierarchy, as the commands name objects.
+    /// </summary>
+    public static GameObject Find(string name)
     {
         return Engine.Roots.SelectMany(Tree).FirstOrDefault(node => node.name == name && node.activeInHierarchy);
     }

@@ -57,12 +57,7 @@ public abstract class Play
 
     protected static GameObject Find(string name)
     {
-        return Engine.Roots.SelectMany(Tree).FirstOrDefault(node => node.name == name && node.activeInHierarchy);
-    }
-
-    private static GameObject[] Tree(GameObject node)
-    {
-        return new[] { node }.Concat(Enumerable.Range(0, node.transform.childCount).SelectMany(i => Tree(node.transform.GetChild(i).gameObject))).ToArray();
+        return Program.Find(name);
     }
 
     protected static T Get<T>(string name)
