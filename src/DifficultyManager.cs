@@ -30,9 +30,9 @@ public class DifficultyManager : MonoBehaviour
         }
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
-        // Remove the listener when disabled
+        // Remove the listener when destroyed, as Start adds it only once
         if (difficultySlider != null)
         {
             difficultySlider.onValueChanged.RemoveListener(OnDifficultyChanged);

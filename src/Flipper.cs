@@ -108,6 +108,11 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     /// blocks clicks and hover until the pair is resolved.
     /// </summary>
     private static bool globalLock = false;
+    /// <summary>
+    /// Set when the first card of a pair is clicked, before its flip ends and registers it as
+    /// firstFlipped, so a second click locks even while the first card is still turning.
+    /// </summary>
+    private static bool isFirstCardClicked = false;
 
     // Event for when cards match
     public delegate void CardFlippedEvent(int cardID);
@@ -475,10 +480,11 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         }
 
         // If we're the second card being flipped, lock all other interactions
-        if (firstFlipped != null)
+        if (firstFlipped != null || isFirstCardClicked)
         {
             globalLock = true;
         }
+        isFirstCardClicked = true;
 
         // Notify that we're flipping
         OnCardFlipped?.Invoke(cardID);
@@ -496,7 +502,8 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         // Flip animation - first half (closing the card)
         float elapsed = 0f;
-        Vector3 startScale = transform.localScale;
+        Vector3 cardScale = transform.localScale;
+        Vector3 startScale = cardScale;
         Vector3 targetScale = new Vector3(0f, startScale.y, startScale.z);
 
         while (elapsed < flipDuration / 2)
@@ -517,7 +524,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Flip animation - second half (opening the card)
         elapsed = 0f;
         startScale = transform.localScale;
-        targetScale = new Vector3(1f, startScale.y, startScale.z);
+        targetScale = new Vector3(cardScale.x, startScale.y, startScale.z);
 
         while (elapsed < flipDuration / 2)
         {
@@ -531,7 +538,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         }
 
         // Reset scale to ensure proper size
-        transform.localScale = new Vector3(1f, 1f, 1f);
+        transform.localScale = cardScale;
 
         isFlipping = false;
 
@@ -606,6 +613,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         secondFlipped = null;
         isProcessingMatch = false;
         globalLock = false;
+        isFirstCardClicked = false;
     }
 
     private IEnumerator HandleMismatch()
@@ -635,6 +643,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         secondFlipped = null;
         isProcessingMatch = false;
         globalLock = false;
+        isFirstCardClicked = false;
     }
 
     private IEnumerator FlipCardBack()
@@ -643,7 +652,8 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         // Flip animation - first half
         float elapsed = 0f;
-        Vector3 startScale = transform.localScale;
+        Vector3 cardScale = transform.localScale;
+        Vector3 startScale = cardScale;
         Vector3 targetScale = new Vector3(0f, startScale.y, startScale.z);
 
         while (elapsed < flipDuration / 2)
@@ -664,7 +674,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Flip animation - second half
         elapsed = 0f;
         startScale = transform.localScale;
-        targetScale = new Vector3(1f, startScale.y, startScale.z);
+        targetScale = new Vector3(cardScale.x, startScale.y, startScale.z);
 
         while (elapsed < flipDuration / 2)
         {
@@ -678,7 +688,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         }
 
         // Reset scale to ensure proper size
-        transform.localScale = new Vector3(1f, 1f, 1f);
+        transform.localScale = cardScale;
 
         isFlipping = false;
     }
@@ -711,8 +721,8 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     }
 
     /// <summary>
-    /// Destroying any card clears the global lock and the click timer, even when that card was not
-    /// part of the current pair.
+    /// Destroying any card clears the global lock, the pair in progress and the click timer, even
+    /// when that card was not part of the current pair.
     /// </summary>
     private void OnDestroy()
     {
@@ -729,6 +739,8 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Reset static variables
         lastClickTime = 0;
         globalLock = false;
+        isProcessingMatch = false;
+        isFirstCardClicked = false;
     }
 
     // Adjust click delay through UI or code

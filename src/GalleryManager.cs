@@ -237,6 +237,13 @@ public class GalleryManager : MonoBehaviour
         }
         
         currentIndex = 0;
+        // A disable kills the fullscreen tweens partway, so the layout they change is put back here
+        if ((isFullscreen || isTransitioning) && displayImage != null)
+        {
+            SetNavigationElementsVisible(true);
+            displayImage.rectTransform.anchoredPosition = displayPos;
+            displayImage.rectTransform.sizeDelta = originalDisplaySize;
+        }
         isFullscreen = false;
         isTransitioning = false;
         
@@ -352,6 +359,11 @@ public class GalleryManager : MonoBehaviour
         // Then update texture and fade back in
         fadeSequence.AppendCallback(() => {
             UpdateImagesDirectly();
+            // The swap sets full alpha, so the slots are made transparent again to fade in
+            foreach (RawImage image in new[] { displayImage, secondLeftImage, secondRightImage, thirdLeftImage, thirdRightImage })
+            {
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 0f);
+            }
         });
         
         fadeSequence.Append(displayImage.DOFade(1f, fadeDuration));
@@ -635,6 +647,10 @@ public class GalleryManager : MonoBehaviour
         {
             lockObj.SetActive(!isUnlocked);
         }
+        if (targetImage == displayImage && enlargeButton != null)
+        {
+            enlargeButton.interactable = isUnlocked;
+        }
 
         // Update texture if unlocked
         if (isUnlocked)
@@ -785,6 +801,12 @@ public class GalleryManager : MonoBehaviour
             {
                 kvp.Value.SetActive(visible && kvp.Value.activeSelf);
             }
+        }
+
+        // Showing navigation again brings back the locks of the pictures in view
+        if (visible)
+        {
+            UpdateLockStatus();
         }
     }
 }

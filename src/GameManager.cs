@@ -406,6 +406,13 @@ public class GameManager : MonoBehaviour
         matchedPairs++;
         Debug.Log($"Pair matched! {matchedPairs}/{totalPairs} pairs found");
         
+        // A match that uses up the last attempt loses, unless it is the final pair
+        if (remainingAttempts <= 0 && matchedPairs < totalPairs)
+        {
+            LoseGame("Out of attempts!");
+            return;
+        }
+        
         // Apply time reward starting from the second match in a row (increases with each consecutive match)
         if (consecutiveMatches > 1)
         {

@@ -79,6 +79,20 @@ public class GenderPreferenceButton : MonoBehaviour
         UpdateButtonVisuals();
     }
     
+    /// <summary>
+    /// A disable stops the pulse coroutine, so the scale and the click block it holds are released
+    /// here.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (isAnimating)
+        {
+            transform.localScale = originalScale;
+            isAnimating = false;
+        }
+        isProcessingClick = false;
+    }
+    
     private void OnDestroy()
     {
         if (button != null)
@@ -96,7 +110,7 @@ public class GenderPreferenceButton : MonoBehaviour
         if (isAnimating || isProcessingClick)
         {
             // isProcessingClick is static, so one click blocks every gender button until this
-            // button's pulse and cooldown finish.
+            // button's pulse and cooldown finish or a button is disabled.
             return;
         }
         

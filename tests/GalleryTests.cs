@@ -41,6 +41,15 @@ public class GalleryTests : Play
         Wait(0.5f);
         Assert.Equal(400f, center.rectTransform.sizeDelta.x, 2);
         Assert.NotNull(Find("LeftArrow"));
+        Assert.True(Locked("Right1"));
+
+        Click("EnlargeButton");
+        Wait(0.5f);
+        GameObject gallery = Find("GalleryManager");
+        Frame(() => gallery.SetActive(false));
+        Frame(() => gallery.SetActive(true));
+        Assert.Equal(400f, center.rectTransform.sizeDelta.x, 2);
+        Assert.NotNull(Find("LeftArrow"));
     }
 
     [Fact]

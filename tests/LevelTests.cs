@@ -76,6 +76,15 @@ public class LevelTests : Play
     }
 
     [Fact]
+    public void AMatchThatUsesTheLastAttemptLosesWhilePairsRemain()
+    {
+        OpenLevel(game => game.maxAttempts = 1);
+        Pair("Card1A", "Card1B");
+        Assert.Equal("Attempts: 0", Text("Attempts"));
+        Assert.NotNull(Find("LosePanel"));
+    }
+
+    [Fact]
     public void TimerFloorsSecondsAndWarnsUnderTheThreshold()
     {
         GameManager game = OpenLevel(settings =>
@@ -106,6 +115,36 @@ public class LevelTests : Play
         Click("Card1B");
         Wait(0.6f);
         Assert.Equal("cover", Get<Image>("Card1B").sprite.name);
+    }
+
+    [Fact]
+    public void NoCardIsLeftStuckByQuickClicksOrARestartMidPair()
+    {
+        Open("Level1");
+        Wait(0.5f);
+        Flipper.ToggleClickDelay(false);
+        try
+        {
+            Click("Card1A");
+            Click("Card2A");
+            Click("Card1B");
+            Wait(3f);
+            Assert.Equal("cover", Get<Image>("Card1B").sprite.name);
+        }
+        finally
+        {
+            Flipper.ToggleClickDelay(true);
+        }
+
+        Click("Card1A");
+        Wait(0.6f);
+        Click("Card1B");
+        Wait(0.6f);
+        Click("RestartButton");
+        Wait(0.5f);
+        Click("Card2A");
+        Wait(0.6f);
+        Assert.Equal("picture2", Get<Image>("Card2A").sprite.name);
     }
 
     [Fact]

@@ -110,6 +110,9 @@ public class MenuTests : Play
     {
         Settings();
         Assert.Equal("Normal", Text("DifficultyText"));
+        GameObject manager = Object.FindFirstObjectByType<DifficultyManager>().gameObject;
+        Frame(() => manager.SetActive(false));
+        Frame(() => manager.SetActive(true));
         Slide("DifficultySlider", 2f);
         Assert.Equal("Hard", Text("DifficultyText"));
         Assert.Equal(Color.red, Get<TextMeshProUGUI>("DifficultyText").color);
@@ -196,6 +199,14 @@ public class MenuTests : Play
         Click("FemaleButton");
         Assert.Equal("male", PlayerPrefs.GetString("GenderPreference"));
         Wait(1f);
+        Assert.Equal(1f, Find("MaleButton").transform.localScale.x);
+        Click("FemaleButton");
+        Assert.Equal("background-female", Get<Image>("Background").sprite.name);
+
+        Wait(1f);
+        Click("MaleButton");
+        Click("BackButton");
+        Click("SettingsButton");
         Assert.Equal(1f, Find("MaleButton").transform.localScale.x);
         Click("FemaleButton");
         Assert.Equal("background-female", Get<Image>("Background").sprite.name);
