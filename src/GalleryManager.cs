@@ -392,7 +392,7 @@ public class GalleryManager : MonoBehaviour
         if (displayImage != null)
         {
             displayImage.texture = null;
-            displayImage.color = new Color(1f, 1f, 1f, 1f);
+            displayImage.color = new Color(DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, 1f);
         }
 
         if (secondLeftImage != null)
@@ -438,7 +438,7 @@ public class GalleryManager : MonoBehaviour
                 // Only the sprite's texture is used. The sprite's own rect within that texture is
                 // not applied to the RawImage.
                 displayImage.texture = displaySprite.texture;
-                displayImage.color = new Color(1f, 1f, 1f, 1f);
+                displayImage.color = new Color(DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, 1f);
             }
         }
 
@@ -747,7 +747,7 @@ public class GalleryManager : MonoBehaviour
             // fullscreen began.
             exitSequence.Append(displayImage.rectTransform.DOAnchorPos(displayPos, fullscreenScaleDuration));
             exitSequence.Join(displayImage.rectTransform.DOSizeDelta(originalDisplaySize, fullscreenScaleDuration));
-            exitSequence.Join(displayImage.DOColor(new Color(1f, 1f, 1f, 1f), fullscreenScaleDuration));
+            exitSequence.Join(displayImage.DOColor(new Color(DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, DISPLAY_BRIGHTNESS, 1f), fullscreenScaleDuration));
             
             exitSequence.AppendCallback(() => {
                 // Navigation comes back only after the shrink has finished, so the arrows cannot
