@@ -185,7 +185,7 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Create the four frame segments
         string[] sideNames = new string[] { "Top", "Right", "Bottom", "Left" };
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < sideNames.Length; i++)
         {
             GameObject segment = new GameObject(sideNames[i]);
             segment.transform.SetParent(frameObj.transform);
@@ -316,11 +316,11 @@ public class Flipper : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             if (frameImages[i] != null)
             {
                 // Calculate color index with offset - use different part of color cycle for each segment
-                float adjustedIndex = (i + gradientOffset) % 5;
+                float adjustedIndex = (i + gradientOffset) % colors.Length;
 
                 // Get the current color and next color for interpolation
                 int currentColorIndex = Mathf.FloorToInt(adjustedIndex);
-                int nextColorIndex = (currentColorIndex + 1) % 5;
+                int nextColorIndex = (currentColorIndex + 1) % colors.Length;
 
                 // Interpolation factor between colors
                 float t = adjustedIndex - currentColorIndex;
